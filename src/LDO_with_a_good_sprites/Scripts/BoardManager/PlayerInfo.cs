@@ -1,0 +1,6 @@
+public class playerInfo
+{
+    public GlobalVariables.Player playertype;
+    public string playerName;
+    public bool isAI;
+}
