@@ -99,4 +99,9 @@ public class NonDestruct : MonoBehaviour
     {
         Invoke("promptforRateDelay", 1f);
     }
+
+    void promptforRateDelay()
+    {
+        Application.OpenURL("market://details?id=" + Application.identifier);
+    }
 }

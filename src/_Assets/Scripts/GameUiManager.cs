@@ -25,7 +25,7 @@ public class GameUiManager : MonoBehaviour
 
     public CanvasScaler canvas;
     public void AddToTopPanel(string text) {
-        
+        uiText.text = text;
     }
     private void Awake() {
 
@@ -55,6 +55,7 @@ public class GameUiManager : MonoBehaviour
 
     }
     public void showFullScreenAd() {
+        AdmobManager1.Instance.ShowFullAd();
     }
 
     public void makeRoll(int val) {
@@ -77,7 +78,7 @@ public class GameUiManager : MonoBehaviour
         }
     }
 
-    void findPercentgeforPlayer(NetworkPlayer player) {
+    public float findPercentgeforPlayer(NetworkPlayer player) {
         List<Goti> pawns = player.tokans;
         float percentage = 0;
 
@@ -95,6 +96,7 @@ public class GameUiManager : MonoBehaviour
         }
 
         player.myDice.Percentage.text = Math.Round(percentage,1) + " % Completed";
+        return (float)Math.Round(percentage,1);
     }
 
     public void ReturnToLobby() {

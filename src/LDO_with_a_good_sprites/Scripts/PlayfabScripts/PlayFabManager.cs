@@ -13,7 +13,7 @@ public class PlayFabManager : MonoBehaviour
     }
     void Start()
     {
-        
+        updateDisplayName();
     }
 
     
@@ -33,6 +33,7 @@ public class PlayFabManager : MonoBehaviour
             }
             DataManager.initialDisplayName = nn;
         }
+        DataManager.SaveData();
     }
 
     string RandomString(int Size)

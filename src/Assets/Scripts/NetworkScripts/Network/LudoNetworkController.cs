@@ -163,6 +163,10 @@ public class LudoNetworkController : MonoBehaviourPunCallbacks, IConnectionCallb
             {
                 SetupCustomLayout();
             }
+            else
+            {
+                startGameWithBots();
+            }
         }
 
         else
@@ -244,7 +248,7 @@ public class LudoNetworkController : MonoBehaviourPunCallbacks, IConnectionCallb
         PhotonNetwork.CurrentRoom.IsVisible = false;
         
     }
-    public void OnPhotonRandomJoinFailed() {
+    public override void OnJoinRandomFailed(short returnCode, string message) {
         RoomOptions roomOptions = new RoomOptions();
 
         roomOptions.IsVisible = true;
