@@ -30,3 +30,37 @@ static class Fresh
         LudoScene.Build();
     }
 }
+
+/// <summary>Turns of people's seats, played through the HUD and the tokens' buttons.</summary>
+static class Play
+{
+    public static NetworkPlayer Current { get { return LudoManager.instance.currentPlayer; } }
+
+    /// <summary>Runs until a person's seat must roll or choose a token.</summary>
+    public static void Settle()
+    {
+        Assert.True(EngineLoop.RunUntil(() => Current != null && !Current.Rolling && !Current.IsInvoking("checkIFRollComplete")
+            && !LudoManager.instance.IsInvoking("NextTurn") && (Current.canRoll || Current.tokans.Exists(g => g.GetComponent<TokenUI>().GotiRoter.gameObject.activeSelf)), 5));
+    }
+
+    public static void Roll(int value)
+    {
+        GameUiManager.instance.makeRoll(value);
+        Settle();
+    }
+
+    public static void Choose(int token)
+    {
+        Assert.True(Current.tokans[token].GetComponent<UnityEngine.UI.Button>().Click());
+        Settle();
+    }
+
+    /// <summary>Puts a token on its path at pos, as a saved game would.</summary>
+    public static void Place(NetworkPlayer p, int token, int pos)
+    {
+        Goti g = p.tokans[token];
+        g.state = Goti.State.FREE;
+        g.myCurrentPos = pos;
+        g.myPathValue = BoardManager.instance.PathValue((int)p.playerType, pos);
+    }
+}
