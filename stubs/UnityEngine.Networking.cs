@@ -10,14 +10,18 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-        readonly HttpRequestMessage request;
+        readonly HttpMethod method;
+        readonly string url;
+        readonly HttpContent content;
         public bool isNetworkError, isHttpError;
         public string error;
         public DownloadHandler downloadHandler = new DownloadHandler();
 
         UnityWebRequest(HttpMethod method, string url, HttpContent content)
         {
-            request = new HttpRequestMessage(method, Rebase(url)) { Content = content };
+            this.method = method;
+            this.url = url;
+            this.content = content;
         }
 
         internal static string Rebase(string url)
@@ -36,7 +40,7 @@ namespace UnityEngine.Networking
         {
             try
             {
-                HttpResponseMessage response = client.Send(request);
+                HttpResponseMessage response = client.Send(new HttpRequestMessage(method, Rebase(url)) { Content = content });
                 downloadHandler.data = response.Content.ReadAsByteArrayAsync().Result;
                 if (!response.IsSuccessStatusCode)
                 {
@@ -52,7 +56,7 @@ namespace UnityEngine.Networking
             return new UnityWebRequestAsyncOperation { isDone = true, progress = 1 };
         }
 
-        public void Dispose() { request.Dispose(); }
+        public void Dispose() { content?.Dispose(); }
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation { }
@@ -73,10 +77,11 @@ namespace UnityEngine
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
     }
 
-    /// <summary>Fetches at once; texture has the PNG's width and height.</summary>
+    /// <summary>Fetches at once, done from the next frame on; texture has the PNG's width and height.</summary>
     public class WWW
     {
-        public bool isDone = true;
+        readonly int frame = Time.frameCount;
+        public bool isDone { get { return Time.frameCount > frame; } }
         public string error;
         public Texture2D texture;
 

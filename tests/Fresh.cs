@@ -21,6 +21,13 @@ static class Fresh
         DataManager.displayName = DataManager.initialDisplayName = DataManager.npData = string.Empty;
     }
 
+    public static StringWriter Console()
+    {
+        var log = new StringWriter();
+        System.Console.SetOut(log);
+        return log;
+    }
+
     /// <summary>The game scene as the example builds it, offline with this seat layout.</summary>
     public static void Game(params int[] layout)
     {
