@@ -11,6 +11,7 @@ static class Fresh
     public static void Engine(int seed = 1)
     {
         EngineLoop.Reset();
+        System.Console.SetOut(TextWriter.Null);
         string data = Path.Combine(Path.GetTempPath(), "ludo-tests", Guid.NewGuid().ToString());
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", data);
         UnityEngine.Random.InitState(seed);
