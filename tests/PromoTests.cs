@@ -108,8 +108,8 @@ public class PromoTests
         EngineLoop.Run(0.2f);
         Assert.Equal(before + 1, PromoServer.tokens.Count);
 
-        var log = Fresh.Console();
         Web(5089);
+        var log = Fresh.Console();
         ListApps();
         Assert.Equal(2, log.ToString().Split("Connection refused").Length - 1);
     }
