@@ -140,7 +140,7 @@ public static class LudoScene
     {
         GameObject g = Make("Dice" + seat, parent);
         g.AddComponent<Image>();
-        g.AddComponent<Button>();
+        g.AddComponent<Button>().interactable = false;
         var dice = g.AddComponent<Dice>();
         dice.Percentage = Add<Text>("Percentage", g.transform);
         dice.Name = Add<Text>("Name", g.transform);

@@ -53,6 +53,7 @@ public class OfflineGameTests
         Play.Place(Red, 0, 4);
         Play.Place(Red, 1, 8);
         Play.Roll(3);
+        Assert.Contains(RenderPawnTrails.instance.trails, t => t.isActive);
         Assert.Equal(Goti.State.HOME, Red.tokans[0].state);
         Assert.Same(Yellow, Play.Current);
         Play.Roll(4);
