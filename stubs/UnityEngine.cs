@@ -116,10 +116,6 @@ namespace UnityEngine
             while (t.parent != null) t = t.parent;
             t.gameObject.keepOnLoad = true;
         }
-
-        public override bool Equals(object other) { return other is Object o ? this == o : other == null && this == null; }
-        public override int GetHashCode() { return base.GetHashCode(); }
-        public override string ToString() { return name; }
     }
 
     public sealed class GameObject : Object
@@ -218,7 +214,6 @@ namespace UnityEngine
         {
             EngineLoop.invokes.Add(new EngineLoop.Invocation { owner = this, method = methodName, at = Time.time + time, rate = repeatRate });
         }
-        public void CancelInvoke() { EngineLoop.invokes.RemoveAll(i => i.owner == this); }
         public bool IsInvoking(string methodName) { return EngineLoop.invokes.Any(i => i.owner == this && i.method == methodName); }
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -237,7 +232,7 @@ namespace UnityEngine
         internal Transform parentTransform;
         internal List<Transform> children = new List<Transform>();
 
-        public Transform parent { get { return parentTransform; } set { SetParent(value); } }
+        public Transform parent { get { return parentTransform; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public Vector3 position
