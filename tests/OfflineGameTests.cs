@@ -82,6 +82,17 @@ public class OfflineGameTests
     }
 
     [Fact]
+    public void ABotPrefersTheMoveThatKills()
+    {
+        Fresh.Game(1, 0, 2, 0);
+        Play.Settle();
+        Play.Place(Yellow, 0, 30);
+        Play.Place(Red, 0, 0);
+        Play.Place(Red, 1, 10);
+        Assert.Equal(1, Red.selectPawnAdvanced(new System.Collections.Generic.List<Goti> { Red.tokans[1], Red.tokans[0] }, 4));
+    }
+
+    [Fact]
     public void ATimedOutTurnPassesOn()
     {
         Fresh.Game(1, 0, 1, 0);
