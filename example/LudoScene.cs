@@ -29,7 +29,7 @@ public static class LudoScene
         return g;
     }
 
-    static T Add<T>(string name, Transform parent) where T : Component, new() { return Make(name, parent).AddComponent<T>(); }
+    public static T Add<T>(string name, Transform parent) where T : Component, new() { return Make(name, parent).AddComponent<T>(); }
 
     public static Sprite Blank(string name) { return Sprite.Create(new Texture2D(1, 1) { name = name }, new Rect(0, 0, 1, 1), Vector2.one * 0.5f); }
 

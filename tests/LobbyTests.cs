@@ -5,30 +5,23 @@ using Xunit;
 
 public class LobbyTests
 {
-    static T Child<T>(string name, Transform parent) where T : Component, new()
-    {
-        var g = new GameObject(name);
-        g.transform.SetParent(parent);
-        return g.AddComponent<T>();
-    }
-
     /// <summary>The lobby's header, name service and profile panel, beside the objects kept across scenes.</summary>
     static profilePopUpPanel Lobby()
     {
         LudoScene.BuildKept();
         Transform lobby = new GameObject("Lobby").transform;
         var header = lobby.gameObject.AddComponent<LobbyUIManager>();
-        header.playerName = Child<Text>("Name", lobby);
-        header.avatar = Child<Image>("Avatar", lobby);
+        header.playerName = LudoScene.Add<Text>("Name", lobby);
+        header.avatar = LudoScene.Add<Image>("Avatar", lobby);
         lobby.gameObject.AddComponent<PlayFabManager>();
         var panel = lobby.gameObject.AddComponent<profilePopUpPanel>();
-        panel.nameInput = Child<InputField>("NameInput", lobby);
-        panel.EditNameStatsText = Child<Text>("NameStatus", lobby);
+        panel.nameInput = LudoScene.Add<InputField>("NameInput", lobby);
+        panel.EditNameStatsText = LudoScene.Add<Text>("NameStatus", lobby);
         panel.statsHolder = new GameObject("Stats").transform;
         panel.statsPrefab = new GameObject("Row") { isPrefab = true };
-        Child<Text>("L", panel.statsPrefab.transform);
-        Child<Text>("V", panel.statsPrefab.transform);
-        panel.avatarPanel = Child<CanvasGroup>("AvatarPanel", lobby).gameObject;
+        LudoScene.Add<Text>("L", panel.statsPrefab.transform);
+        LudoScene.Add<Text>("V", panel.statsPrefab.transform);
+        panel.avatarPanel = LudoScene.Add<CanvasGroup>("AvatarPanel", lobby).gameObject;
         panel.avatar_internal = new GameObject("AvatarInternal");
         avatarManager avatars = ThirdParty.instance.avatarManager;
         avatars.avatarHolder = new GameObject("Avatars").transform;

@@ -51,12 +51,12 @@ public class Goti : MonoBehaviour
             for (int i = 0; i < steps; i++)
             {
                 int pos = myCurrentPos + i + 1;
-                Transform square = BoardManager.instance.path[BoardManager.instance.PathValue((int)playerType, pos)];
-                s.Append(transform.DOLocalMove(square.localPosition, stepTime));
+                int pathValue = BoardManager.instance.PathValue((int)playerType, pos);
+                s.Append(transform.DOLocalMove(BoardManager.instance.path[pathValue].localPosition, stepTime));
                 s.AppendCallback(() =>
                 {
                     myCurrentPos = pos;
-                    myPathValue = BoardManager.instance.PathValue((int)playerType, pos);
+                    myPathValue = pathValue;
                     RenderPawnTrails.instance.ShowTrail(transform.position, (int)playerType);
                     AudioManager.instance.playPownMove();
                 });
