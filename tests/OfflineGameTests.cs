@@ -82,6 +82,29 @@ public class OfflineGameTests
     }
 
     [Fact]
+    public void OnlyAChoiceOfTheCurrentRollMovesOnClick()
+    {
+        Fresh.Game(1, 0, 1, 0);
+        Play.Settle();
+        Yellow.tokans[2].GetComponent<UnityEngine.UI.Button>().Click();
+        Red.tokans[3].GetComponent<UnityEngine.UI.Button>().Click();
+        Assert.All(Yellow.tokans.Concat(Red.tokans), g => Assert.Equal(Goti.State.HOME, g.state));
+        Assert.True(Yellow.canRoll);
+        Play.Place(Yellow, 0, 5);
+        Play.Place(Yellow, 2, 10);
+        Play.Roll(3);
+        Yellow.tokans[0].GetComponent<UnityEngine.UI.Button>().Click();
+        Yellow.tokans[2].GetComponent<UnityEngine.UI.Button>().Click();
+        Play.Settle();
+        Assert.Equal(8, Yellow.tokans[0].myCurrentPos);
+        Assert.Equal(10, Yellow.tokans[2].myCurrentPos);
+        Assert.Same(Red, Play.Current);
+        Play.Roll(6);
+        Play.Choose(0);
+        Assert.Equal(Goti.State.FREE, Red.tokans[0].state);
+    }
+
+    [Fact]
     public void ABotPrefersTheMoveThatKills()
     {
         Fresh.Game(1, 0, 2, 0);

@@ -17,10 +17,11 @@ public class Goti : MonoBehaviour
     public int myCurrentPos;
     public int myPathValue;
     public float stepTime = 0.15f;
+    bool highlighted;
 
     void Awake()
     {
-        GetComponent<Button>().onClick.AddListener(() => myPlayer.MakeAMove(myIndex));
+        GetComponent<Button>().onClick.AddListener(() => { if (highlighted) myPlayer.MakeAMove(myIndex); });
     }
 
     public void InitGoti()
@@ -110,6 +111,7 @@ public class Goti : MonoBehaviour
 
     public void ActivateEffects()
     {
+        highlighted = true;
         transform.DOScale(Vector3.one * 1.2f, 0.4f).SetLoops(-1, LoopType.Yoyo).SetId("gotiScale");
         TokenUI ui = GetComponent<TokenUI>();
         ui.GotiRoter.gameObject.SetActive(true);
@@ -118,6 +120,7 @@ public class Goti : MonoBehaviour
 
     public void DeactivateEffects()
     {
+        highlighted = false;
         DOTween.Kill("gotiScale");
         TokenUI ui = GetComponent<TokenUI>();
         ui.GotiRoter.gameObject.SetActive(false);
