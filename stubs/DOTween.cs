@@ -199,7 +199,7 @@ namespace DG.Tweening
         }
         public static Tweener DOFade(this Graphic g, float endValue, float duration)
         {
-            return To(g, duration, () => new Vector3(g.color.a, 0), v => g.color.a = v.x, from => new Vector3(endValue, 0));
+            return To(g, duration, () => new Vector3(g.color.a, 0), v => { Color c = g.color; c.a = v.x; g.color = c; }, from => new Vector3(endValue, 0));
         }
         public static Tweener DOFillAmount(this Image image, float endValue, float duration)
         {

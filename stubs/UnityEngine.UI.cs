@@ -4,7 +4,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine.UI
 {
-    public class Graphic : Behaviour { public Color color = Color.white; }
+    public class Graphic : Behaviour
+    {
+        [SerializeField] Color m_Color = Color.white;
+        public Color color { get { return m_Color; } set { m_Color = value; } }
+    }
     public class Text : Graphic { public string text = ""; }
     public class Image : Graphic
     {

@@ -228,7 +228,10 @@ namespace UnityEngine
 
     public class Transform : Component
     {
-        public Vector3 localPosition, localScale = Vector3.one, localEulerAngles;
+        [SerializeField] Vector3 m_LocalPosition, m_LocalScale = Vector3.one, m_LocalEulerAngles;
+        public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
+        public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
+        public Vector3 localEulerAngles { get { return m_LocalEulerAngles; } set { m_LocalEulerAngles = value; } }
         internal Transform parentTransform;
         internal List<Transform> children = new List<Transform>();
 
@@ -255,7 +258,8 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 sizeDelta;
+        [SerializeField] Vector2 m_SizeDelta;
+        public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
     }
 
     public class Camera : Behaviour

@@ -23,6 +23,7 @@ public class OfflineGameTests
         Assert.Equal(1, DataManager.gamesCompleted);
         Assert.Equal(10, DataManager.Experience);
         Assert.Equal(1f, GameUiManager.instance.gameCompletedPanel.GetComponent<CanvasGroup>().alpha);
+        Assert.Equal(0f, gm.TrophyFlyAwayText.color.a);
     }
 
     [Fact]

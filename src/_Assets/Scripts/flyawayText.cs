@@ -10,7 +10,7 @@ public class flyawayText : MonoBehaviour
     public void Fly()
     {
         Text t = GetComponent<Text>();
-        t.color.a = 1;
+        t.color = new Color(t.color.r, t.color.g, t.color.b, 1);
         transform.DOLocalMoveY(transform.localPosition.y + distance, time);
         t.DOFade(0, time).SetEase(Ease.InExpo);
     }
