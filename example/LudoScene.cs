@@ -11,7 +11,6 @@ using UnityEngine.UI;
 public static class LudoScene
 {
     public const int GameScene = 2;
-    public static readonly string[] Colors = { "Yellow", "Green", "Red", "Blue" };
 
     /// <summary>The objects kept across scenes, then the game scene.</summary>
     public static void Build()
@@ -84,8 +83,6 @@ public static class LudoScene
         GameObject managers = Make("GameManagers");
         var ui = managers.AddComponent<GameUiManager>();
         ui.canvas = canvas.GetComponent<CanvasScaler>();
-        ui.pawnset = Colors.Select(Blank).ToList();
-        ui.pawnset_round = ui.pawnset;
         ui.diceFaces = Enumerable.Range(1, 6).Select(i => Blank("Dice" + i)).ToList();
         ui.avatarSprites = Blanks("BotAvatar", 2).ToList();
         ui.TokenHolder = tokenHolder;
@@ -95,6 +92,8 @@ public static class LudoScene
         ui.gameCompletePercentage = ui.gameDices.Select(d => d.Percentage).ToArray();
 
         var gm = managers.AddComponent<GameManager>();
+        ui.pawnset = gm.colors.Select(Blank).ToList();
+        ui.pawnset_round = ui.pawnset;
         ui.gameCompletedPanel = Make("GameCompletedPanel", canvas.transform, false);
         ui.gameCompletedPanel.AddComponent<CanvasGroup>();
         Transform inner = (ui.game_completed_internal = Make("Internal", ui.gameCompletedPanel.transform)).transform;
