@@ -73,9 +73,10 @@ public class LudoManager : MonoBehaviour
         string[] seats = state.Split(';');
         for (int a = 0; a < players.Count; a++)
         {
+            string[] positions = seats[a].Split(',');
             foreach (Goti g in players[a].tokans)
             {
-                int pos = int.Parse(seats[a].Split(',')[g.myIndex]);
+                int pos = int.Parse(positions[g.myIndex]);
                 if (pos >= 0)
                 {
                     g.state = pos == BoardManager.instance.path0.Count - 1 ? Goti.State.COMPLETED : Goti.State.FREE;
