@@ -78,7 +78,7 @@ public class NetworkPlayer : MonoBehaviourPunCallbacks, IPunInstantiateMagicCall
             else if (playerID == 2) {
                 playerType = GlobalVariables.Player.SECOND;
             }
-            else if (playerID == 4) {
+            else if (playerID == 3) {
                 playerType = GlobalVariables.Player.FOURTH;
             }
         }
