@@ -60,7 +60,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.localPosition = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if ((count == 6 || count == 7) && content.GetChild(j).name == "2")
@@ -70,7 +70,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.position = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if ((count == 8 || count == 9) && content.GetChild(j).name == "3")
@@ -80,7 +80,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.position = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if (count == 10 && content.GetChild(j).name == "4")
@@ -89,7 +89,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.localPosition = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if ((count == 11 || count == 12) && content.GetChild(j).name == "5")
@@ -99,7 +99,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.position = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if ((count == 13 || count == 14) && content.GetChild(j).name == "6")
@@ -109,7 +109,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.position = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if (count == 15 && content.GetChild(j).name == "7")
@@ -118,7 +118,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.localPosition = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if ((count == 16 || count == 17) && content.GetChild(j).name == "8")
@@ -128,7 +128,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.position = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if ((count == 18 || count == 19) && content.GetChild(j).name == "9")
@@ -138,7 +138,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.position = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if (count == 20 && content.GetChild(j).name == "10")
@@ -147,7 +147,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.localPosition = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if ((count == 21 || count == 22) && content.GetChild(j).name == "11")
@@ -157,7 +157,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.position = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if ((count == 23 || count == 24) && content.GetChild(j).name == "12")
@@ -167,7 +167,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.position = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if (count == 25 && content.GetChild(j).name == "13")
@@ -176,7 +176,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.localPosition = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if ((count == 26 || count == 27) && content.GetChild(j).name == "14")
@@ -186,7 +186,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.position = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if ((count == 28 || count == 29) && content.GetChild(j).name == "15")
@@ -196,7 +196,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.position = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if (count == 30 && content.GetChild(j).name == "16")
@@ -205,7 +205,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.localPosition = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if ((count == 31 || count == 32) && content.GetChild(j).name == "17")
@@ -215,7 +215,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.position = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if ((count == 33 || count == 34) && content.GetChild(j).name == "18")
@@ -225,7 +225,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.position = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if (count == 35 && content.GetChild(j).name == "19")
@@ -234,7 +234,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.localPosition = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if ((count == 36 || count == 37) && content.GetChild(j).name == "20")
@@ -244,7 +244,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.position = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if ((count == 38 || count == 39) && content.GetChild(j).name == "21")
@@ -254,7 +254,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.position = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if (count == 40 && content.GetChild(j).name == "22")
@@ -263,7 +263,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.localPosition = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if ((count == 41 || count == 42) && content.GetChild(j).name == "23")
@@ -273,7 +273,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.position = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if ((count == 43 || count == 44) && content.GetChild(j).name == "24")
@@ -283,7 +283,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.position = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if (count == 45 && content.GetChild(j).name == "25")
@@ -292,7 +292,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.localPosition = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if ((count == 46 || count == 47) && content.GetChild(j).name == "26")
@@ -302,7 +302,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.position = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if ((count == 48 || count == 49) && content.GetChild(j).name == "27")
@@ -312,7 +312,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.position = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if (count == 50 && content.GetChild(j).name == "28")
@@ -321,7 +321,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.localPosition = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if ((count == 51 || count == 52) && content.GetChild(j).name == "29")
@@ -331,7 +331,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.position = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if ((count == 53 || count == 54) && content.GetChild(j).name == "30")
@@ -341,7 +341,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.position = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 else if (count == 55 && content.GetChild(j).name == "31")
@@ -350,7 +350,7 @@ public class SplaceExit : MonoBehaviour
                     logo.transform.SetParent(content.GetChild(j));
                     logo.transform.localPosition = Vector3.zero;
                     logo.transform.localScale = Vector3.one;
-                    logo.transform.GetChild(1).GetComponent<Text>().text = (ac1.data[i].application_name).ToString();
+                    logo.transform.GetChild(1).GetComponent<Text>().text = ac1.data[i].application_name;
                     StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, logo));
                 }
                 logo.transform.localPosition = Vector3.zero;

@@ -32,7 +32,7 @@ public class GameManager : MonoBehaviour
 
     void SetLocalPlayer()
     {
-        localPlayer = (GlobalVariables.Player)((int)GlobalVariables.rotateBoard % 4);
+        localPlayer = (GlobalVariables.Player)(GlobalVariables.rotateBoard % 4);
     }
     public void GameStarted()
     {

@@ -43,12 +43,11 @@ public class GameStateTracker : MonoBehaviour
         saveFile();
     }
     public void saveFile() {
-        info.totalOnes= GlobalVariables.currentPlayerTotalSixes; 
         info.totalOnes= GlobalVariables.currentPlayerTotalOnes;
-        FileStream file2 = File.OpenWrite(Application.persistentDataPath+"/saved.data");
+        FileStream file = File.OpenWrite(Application.persistentDataPath+"/saved.data");
         BinaryFormatter binaryFormatter = new BinaryFormatter();
-        binaryFormatter.Serialize(file2, info);
-        file2.Close();
+        binaryFormatter.Serialize(file, info);
+        file.Close();
     }
    
     public void loadFile() {

@@ -58,10 +58,10 @@ public static class GlobalVariables
         }
        
         totalGamesPlayed = PlayerPrefs.GetInt("totalGamesPlayed");
-        SixCutsCoin3 = ( PlayerPrefs.GetInt("SixCutsCoin3") == 1 ) ? true : false;
+        SixCutsCoin3 = PlayerPrefs.GetInt("SixCutsCoin3") == 1;
         SixSkipChance3 = true;
-        replayOnHome = (PlayerPrefs.GetInt("replayOnHome") == 1) ? true : false;
-        replayOnKill = (PlayerPrefs.GetInt("replayOnKill") == 1) ? true : false;
-        oneEqualsSix = (PlayerPrefs.GetInt("oneEqualsSix") == 1) ? true : false;
+        replayOnHome = PlayerPrefs.GetInt("replayOnHome") == 1;
+        replayOnKill = PlayerPrefs.GetInt("replayOnKill") == 1;
+        oneEqualsSix = PlayerPrefs.GetInt("oneEqualsSix") == 1;
     }
 }

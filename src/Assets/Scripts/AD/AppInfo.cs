@@ -45,7 +45,7 @@ public class AppInfo : MonoBehaviour
 
                 go.transform.position = Vector3.zero;
                 go.transform.localScale = Vector3.one;
-                go.transform.GetChild(0).GetComponent<Text>().text = ac1.data[i].application_name.ToString();
+                go.transform.GetChild(0).GetComponent<Text>().text = ac1.data[i].application_name;
                 StartCoroutine(AppImage(ac1.data[i].icon_link, ac1.data[i].application_link, ac1.data[i].app_id, go));
                 go.GetComponent<Image>().sprite = logo;
             }
@@ -60,7 +60,7 @@ public class AppInfo : MonoBehaviour
                 go.GetComponent<RectTransform>().sizeDelta = new Vector2(200, 200);
                 go.transform.position = Vector3.zero;
                 go.transform.localScale = Vector3.one;
-                go.transform.GetChild(0).GetComponent<Text>().text = ac1.data[i].application_name.ToString();
+                go.transform.GetChild(0).GetComponent<Text>().text = ac1.data[i].application_name;
                 StartCoroutine(AppImage( ac1.data[i].icon_link, ac1.data[i].application_link, ac1.data[i].app_id,go));
                 go.GetComponent<Image>().sprite = logo;
             }
@@ -73,8 +73,7 @@ public class AppInfo : MonoBehaviour
             yield return null;
         if (www.error == null)
         {
-            Sprite sp;
-            sp = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(.5f, .5f));
+            Sprite sp = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(.5f, .5f));
 
             logo.GetComponent<Image>().sprite = sp;
             logo.GetComponent<Button>().onClick.RemoveAllListeners();

@@ -29,7 +29,7 @@ public class PlayFabManager : MonoBehaviour
             }
             else
             {
-                nn = "Player_" + "" + RandomString(6);
+                nn = "Player_" + RandomString(6);
             }
             DataManager.initialDisplayName = nn;
         }
@@ -40,6 +40,6 @@ public class PlayFabManager : MonoBehaviour
     {
         System.Random rand = new System.Random();
         string input = "0123456789abcdefghijklmnopqrstuvwxyz";
-        return new string(Enumerable.Repeat(input, Size).Select(x => input[(rand.Next(0, input.Length))]).ToArray());
+        return new string(Enumerable.Repeat(input, Size).Select(x => input[rand.Next(0, input.Length)]).ToArray());
     }
 }

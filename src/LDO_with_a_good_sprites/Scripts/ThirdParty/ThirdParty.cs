@@ -27,7 +27,7 @@ public class ThirdParty : MonoBehaviour
             {
                 t.SetActive(true);
                 t.GetComponent<CanvasGroup>().DOFade(1, 0.5f);
-                innerpanel.transform.DOScale(Vector3.one * 1, 0.3f).SetEase(Ease.OutBack);
+                innerpanel.transform.DOScale(Vector3.one, 0.3f).SetEase(Ease.OutBack);
             });
         }
         else

@@ -9,7 +9,6 @@ public class TokenUI : MonoBehaviour
 
     void Start()
     {
-        Quaternion q = GotiRoter.transform.rotation;
         GotiRoter.transform.DORotate(new Vector3(0, 0, 180), .6f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Incremental).SetId("gotiRotate");
         DOTween.Pause("gotiRotate");
     }

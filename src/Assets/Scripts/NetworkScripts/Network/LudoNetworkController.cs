@@ -70,7 +70,7 @@ public class LudoNetworkController : MonoBehaviourPunCallbacks, IConnectionCallb
     }
 
     private void updatePlayers() {
-        GameObject[] allPlayers = GameObject.FindGameObjectsWithTag(("Player"));
+        GameObject[] allPlayers = GameObject.FindGameObjectsWithTag("Player");
         List<int> names = new List<int>();
         foreach (GameObject g in allPlayers)
         {

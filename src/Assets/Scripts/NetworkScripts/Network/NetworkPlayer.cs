@@ -64,7 +64,7 @@ public class NetworkPlayer : MonoBehaviourPunCallbacks, IPunInstantiateMagicCall
     }
 
     public void initialSetup() {
-        int playerID = System.Array.IndexOf(LudoManager.instance.playerOrderByID, GetComponent<PhotonView>().ViewID);
+        int playerID = Array.IndexOf(LudoManager.instance.playerOrderByID, GetComponent<PhotonView>().ViewID);
         
         
         if (GlobalVariables.vsBot) {
@@ -365,8 +365,7 @@ public class NetworkPlayer : MonoBehaviourPunCallbacks, IPunInstantiateMagicCall
             return;
         }
         else if (isAI)  {
-            int tempIndex=selectPawnAdvanced(valid, faceValue);
-            MakeAMove(valid[tempIndex].myIndex);
+            MakeAMove(valid[selectPawnAdvanced(valid, faceValue)].myIndex);
             return;
         }
         else {
@@ -397,17 +396,15 @@ public class NetworkPlayer : MonoBehaviourPunCallbacks, IPunInstantiateMagicCall
         IsInSafeState(valid, rolledDiceValue);
         isNearHome(valid, rolledDiceValue);
 
-        int placeIndex = validBotValues.Max();
+        int maxValue = validBotValues.Max();
         List<int> sameIndexs = new List<int>();
         for (int a = 0; a < valid.Count; ++a) {
-            if (validBotValues[a] == placeIndex) {
+            if (validBotValues[a] == maxValue) {
                 sameIndexs.Add(a);
             }
         }
 
-        int randPT = UnityEngine.Random.Range(0, sameIndexs.Count);
-
-        int finalV = sameIndexs[randPT];
+        int finalV = sameIndexs[UnityEngine.Random.Range(0, sameIndexs.Count)];
 
         logBotValue(validBotValues);
         return finalV;
@@ -422,7 +419,7 @@ public class NetworkPlayer : MonoBehaviourPunCallbacks, IPunInstantiateMagicCall
     void CanMakeHome(List<Goti> valid, int rolledDiceValue) {
         foreach (Goti g in valid) {
             if ((g.myCurrentPos + rolledDiceValue) == (BoardManager.instance.path0.Count - 1)) {// Home Pos
-                validBotValues[(valid.IndexOf(g))] += 5;
+                validBotValues[valid.IndexOf(g)] += 5;
             }
         }
     }
@@ -431,7 +428,7 @@ public class NetworkPlayer : MonoBehaviourPunCallbacks, IPunInstantiateMagicCall
         foreach (Goti g in valid) {
             int pos = g.myPathValue + rolledDiceValue;
             if (canKill(pos)) {
-                validBotValues[(valid.IndexOf(g))] += 7;
+                validBotValues[valid.IndexOf(g)] += 7;
             }
         }
     }
@@ -440,7 +437,7 @@ public class NetworkPlayer : MonoBehaviourPunCallbacks, IPunInstantiateMagicCall
         foreach (Goti g in valid) {
             int pos = g.myPathValue + rolledDiceValue;
             if (!MyGotiOverlaps(pos)) {
-                validBotValues[(valid.IndexOf(g))] += 3;
+                validBotValues[valid.IndexOf(g)] += 3;
             }
         }
     }
@@ -449,7 +446,7 @@ public class NetworkPlayer : MonoBehaviourPunCallbacks, IPunInstantiateMagicCall
         foreach (Goti g in valid) {
             int pos = g.myPathValue + rolledDiceValue;
             if (BoardManager.instance.safeZone.Contains(pos)) {
-                validBotValues[(valid.IndexOf(g))] += 4;
+                validBotValues[valid.IndexOf(g)] += 4;
             }
         }
     }
@@ -458,7 +455,7 @@ public class NetworkPlayer : MonoBehaviourPunCallbacks, IPunInstantiateMagicCall
         foreach (Goti g in valid) {
             int pos = g.myCurrentPos;
             if (pos >= 40 && pos <= 50) {
-                validBotValues[(valid.IndexOf(g))] += 5;
+                validBotValues[valid.IndexOf(g)] += 5;
             }
         }
     }
@@ -476,7 +473,6 @@ public class NetworkPlayer : MonoBehaviourPunCallbacks, IPunInstantiateMagicCall
             }
         }
 
-        int randomChoice = UnityEngine.Random.Range(0, valid.Count);
         return 1;
     }
     #endregion
