@@ -40,7 +40,7 @@ public class NativeUnifiedUI : MonoBehaviour
 
         if (heading == null||this.image.texture==null||body==null)
         {
-            Invoke(nameof(ActiveA),1);
+            Invoke(nameof(Deactivate),1);
             gameObject.SetActive(false);
         }
         else
@@ -51,7 +51,7 @@ public class NativeUnifiedUI : MonoBehaviour
         unifiedAd.RegisterCallToActionGameObject(CallToAction2);
     }
 
-    void ActiveA()
+    void Deactivate()
     {
         gameObject.SetActive(false);
     }

@@ -20,18 +20,18 @@ public class PlayFabManager : MonoBehaviour
 
     
     public void updateDisplayName() {
-        string nn = DataManager.displayName;
-        if (nn == string.Empty)
+        string displayName = DataManager.displayName;
+        if (displayName == string.Empty)
         {
             if (PlayerPrefs.HasKey("randomDisplayName"))
             {
-                nn = PlayerPrefs.GetString("randomDisplayName");
+                displayName = PlayerPrefs.GetString("randomDisplayName");
             }
             else
             {
-                nn = "Player_" + RandomString(6);
+                displayName = "Player_" + RandomString(6);
             }
-            DataManager.initialDisplayName = nn;
+            DataManager.initialDisplayName = displayName;
         }
         DataManager.SaveData();
     }

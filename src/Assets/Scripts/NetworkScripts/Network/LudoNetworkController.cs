@@ -111,9 +111,9 @@ public class LudoNetworkController : MonoBehaviourPunCallbacks, IConnectionCallb
         GameObject[] allPlayers = GameObject.FindGameObjectsWithTag("Player");
 
         foreach (GameObject p in allPlayers) {
-            NetworkPlayer n2 = p.GetComponent<NetworkPlayer>();
-            LudoManager.instance.players.Add(n2);
-            int myplayerID = LudoManager.instance.players.IndexOf(n2);
+            NetworkPlayer networkPlayer = p.GetComponent<NetworkPlayer>();
+            LudoManager.instance.players.Add(networkPlayer);
+            int myplayerID = LudoManager.instance.players.IndexOf(networkPlayer);
 
             LudoManager.instance.playerOrderByID[myplayerID] = p.GetComponent<PhotonView>().ViewID;
 

@@ -18,15 +18,15 @@ public class PendingTasks : MonoBehaviour
 
     public void TaskCompleted(int playerID, int PawnID, Tasks.TaskType type)
     {
-        Tasks temp = null;
+        Tasks completed = null;
         foreach (Tasks item in pending)
         {
             if (item.type == type && item.playerType == playerID && item.pawnIndex == PawnID)
             {
-                temp = item;
+                completed = item;
             }
         }
-        pending.Remove(temp);
+        pending.Remove(completed);
     }
 
 }
