@@ -130,7 +130,7 @@ public class LudoNetworkController : MonoBehaviourPunCallbacks, IConnectionCallb
     void setPlayerOrder(int[] ids) {
         LudoManager.instance.playerOrderByID = ids;
 
-        for (int a = 0; a < 4; ++a) {
+        for (int a = 0; a < maxPlayer; ++a) {
             if (LudoManager.instance.playerOrderByID[a] != 0) {
                 NetworkPlayer p = getNetworkPlayerByViewID(LudoManager.instance.playerOrderByID[a]);
                 if(p!=null)
